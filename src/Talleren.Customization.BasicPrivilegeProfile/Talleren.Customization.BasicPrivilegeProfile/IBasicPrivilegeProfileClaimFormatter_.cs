@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+using System.Security.Claims;
+
+namespace Talleren.Customization.BasicPrivilegeProfile
+{
+    public interface IBasicPrivilegeProfileClaimFormatter
+    {
+        ClaimsPrincipal Format(ClaimsPrincipal principal, IEnumerable<string> claimTypePriviegeRegexesList,
+                               IEnumerable<string> claimTypeConstraintRegexesList, string cvrClaimType);
+    }
+}
