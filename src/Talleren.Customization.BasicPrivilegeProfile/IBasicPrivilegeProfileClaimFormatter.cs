@@ -5,7 +5,7 @@ namespace Talleren.Customization.BasicPrivilegeProfile
 {
     public interface IBasicPrivilegeProfileClaimFormatter
     {
-        ClaimsPrincipal Format(ClaimsPrincipal principal, IEnumerable<string> claimTypePriviegeRegexesList,
+        ClaimsPrincipal Format(ClaimsPrincipal principal, IEnumerable<string> claimTypePrivilegeRegexesList,
                                IEnumerable<string> claimTypeConstraintRegexesList, string cvrClaimType);
     }
 }

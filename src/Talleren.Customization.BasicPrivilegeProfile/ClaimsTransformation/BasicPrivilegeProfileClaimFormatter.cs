@@ -62,7 +62,7 @@ namespace Talleren.Customization.BasicPrivilegeProfile
             this.scopeClaimFormatter = scopeClaimFormatter;
         }
 
-        public ClaimsPrincipal Format(ClaimsPrincipal principal, IEnumerable<string> claimTypePriviegeRegexesList,
+        public ClaimsPrincipal Format(ClaimsPrincipal principal, IEnumerable<string> claimTypePrivilegeRegexesList,
                                       IEnumerable<string> claimTypeConstraintRegexesList, string cvrClaimType)
         {
             if (string.IsNullOrEmpty(cvrClaimType))
@@ -80,7 +80,7 @@ namespace Talleren.Customization.BasicPrivilegeProfile
                 return principal;
             }
 
-            var privilegeClaims = privilegeClaimSelector.GetPrivilegeClaims(principal, claimTypePriviegeRegexesList);
+            var privilegeClaims = privilegeClaimSelector.GetPrivilegeClaims(principal, claimTypePrivilegeRegexesList);
             if (privilegeClaims == null || !privilegeClaims.Any())
             {
                 throw new InvalidOperationException("There is no privilege claims found.");
@@ -121,7 +121,7 @@ namespace Talleren.Customization.BasicPrivilegeProfile
                 throw new ArgumentNullException("scopeValueClaim");
             }
 
-            this.ValidateClaimTypeRegexsLists(privilegeClaims, constraintClaims);
+            this.ValidateClaimTypeRegexesLists(privilegeClaims, constraintClaims);
             
             var sbConstraints = new StringBuilder();
             foreach (var cstr in constraintClaims)
@@ -150,7 +150,7 @@ namespace Talleren.Customization.BasicPrivilegeProfile
         }
 
 
-        private void ValidateClaimTypeRegexsLists(IEnumerable<Claim> privilegeClaims, IEnumerable<Claim> constraintClaims)
+        private void ValidateClaimTypeRegexesLists(IEnumerable<Claim> privilegeClaims, IEnumerable<Claim> constraintClaims)
         {
             foreach (var privilegeClaim in privilegeClaims)
             {
