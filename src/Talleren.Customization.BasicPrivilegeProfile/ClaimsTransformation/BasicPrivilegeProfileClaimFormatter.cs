@@ -98,13 +98,13 @@ namespace Talleren.Customization.BasicPrivilegeProfile
                 return principal;
             }
 
-            principal.Identities.First().AddClaim(this.AsModel2(privilegeClaims, constraintClaims, scopeValueClaim));
+            principal.Identities.First().AddClaim(this.CreatePrivilegesClaim(privilegeClaims, constraintClaims, scopeValueClaim));
             return principal;
         }
 
-        public virtual Claim AsModel2(IEnumerable<Claim> privilegeClaims,
-                                      IEnumerable<Claim> constraintClaims,
-                                      Claim scopeValueClaim)
+        public virtual Claim CreatePrivilegesClaim(IEnumerable<Claim> privilegeClaims,
+                                                   IEnumerable<Claim> constraintClaims,
+                                                   Claim scopeValueClaim)
         {
             if (privilegeClaims == null)
             {
