@@ -9,7 +9,7 @@ namespace Talleren.Customization.BasicPrivilegeProfile
 {
     public class BasicPrivilegeProfileClaimsTransformation : IExternalClaimsTransformation
     {
-        private readonly IBasicPrivilegeProfileClaimFormatter BasicPrivilegeProfileClaimFormatter;
+        private readonly IBasicPrivilegeProfileClaimFormatter basicPrivilegeProfileClaimFormatter;
 
         public BasicPrivilegeProfileClaimsTransformation()
             : this(new BasicPrivilegeProfileClaimFormatter(
@@ -22,13 +22,13 @@ namespace Talleren.Customization.BasicPrivilegeProfile
         {
         }
 
-        public BasicPrivilegeProfileClaimsTransformation(IBasicPrivilegeProfileClaimFormatter BasicPrivilegeProfileClaimFormatter)
+        public BasicPrivilegeProfileClaimsTransformation(IBasicPrivilegeProfileClaimFormatter basicPrivilegeProfileClaimFormatter)
         {
-            if (BasicPrivilegeProfileClaimFormatter == null)
+            if (basicPrivilegeProfileClaimFormatter == null)
             {
-                throw new ArgumentNullException("BasicPrivilegeProfileClaimFormatter");
+                throw new ArgumentNullException("basicPrivilegeProfileClaimFormatter");
             }
-            this.BasicPrivilegeProfileClaimFormatter = BasicPrivilegeProfileClaimFormatter;
+            this.basicPrivilegeProfileClaimFormatter = basicPrivilegeProfileClaimFormatter;
         }
 
         public ClaimsPrincipal Transform(ClaimsPrincipal principal, IDictionary<string, string> inputs,
@@ -76,7 +76,7 @@ namespace Talleren.Customization.BasicPrivilegeProfile
                     "Cvr claim type setting is not found. Please contact administrator for more details.");
             }
 
-            return BasicPrivilegeProfileClaimFormatter.Format(principal, privilegeClaimTypeList,
+            return basicPrivilegeProfileClaimFormatter.Format(principal, privilegeClaimTypeList,
                 constraintClaimTypeList, cvrClaimType);
         }
     }
