@@ -133,10 +133,10 @@ namespace Talleren.Customization.BasicPrivilegeProfile
             var sbPrivileges = new StringBuilder();
             foreach (var claim in privilegeClaims)
             {
-                sbPrivileges.AppendFormat(string.Format("<PrivilegeGroup Scope=\"{0}\"><Privilege>{1}</Privilege>{2}</PrivilegeGroup>",
-                                 this.scopeClaimFormatter.Format(scopeValueClaim),
-                                 this.privilegeClaimFormatter.Format(claim),
-                                 sbConstraints));
+                sbPrivileges.AppendFormat("<PrivilegeGroup Scope=\"{0}\"><Privilege>{1}</Privilege>{2}</PrivilegeGroup>",
+                                          this.scopeClaimFormatter.Format(scopeValueClaim),
+                                          this.privilegeClaimFormatter.Format(claim),
+                                          sbConstraints);
             }
 
             var xml = "<?xml version=\"1.0\" encoding=\"UTF-8\"?>" +
