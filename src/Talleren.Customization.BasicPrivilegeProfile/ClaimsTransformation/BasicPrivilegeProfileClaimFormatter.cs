@@ -124,10 +124,10 @@ namespace Talleren.Customization.BasicPrivilegeProfile
             this.ValidateClaimTypeRegexesLists(privilegeClaims, constraintClaims);
             
             var sbConstraints = new StringBuilder();
-            foreach (var cstr in constraintClaims)
+            foreach (var constraintClaim in constraintClaims)
             {
                 sbConstraints.AppendFormat("<Constraint>{0}</Constraint>",
-                                           this.constraintClaimFormatter.Format(cstr));
+                                           this.constraintClaimFormatter.Format(constraintClaim));
             }
 
             var sbPrivileges = new StringBuilder();
